@@ -740,9 +740,9 @@ public class EventHandler : MonoBehaviour
 
 			rifle_bullet_time += Time.deltaTime;
 
-			Color temp = cannon_Aim.GetComponent<UISprite>().color;
+			Color aimColor = cannon_Aim.GetComponent<UISprite>().color;
 
-			Color newColor = new Color(temp.r, Mathf.Clamp(temp.g - Time.deltaTime * 0.1f, 0.0f, 1.0f), Mathf.Clamp(temp.b - Time.deltaTime * 0.1f, 0.0f, 1.0f), temp.a);
+			Color newColor = new Color(aimColor.r, Mathf.Clamp(aimColor.g - Time.deltaTime * 0.1f, 0.0f, 1.0f), Mathf.Clamp(aimColor.b - Time.deltaTime * 0.1f, 0.0f, 1.0f), aimColor.a);
 
 			cannon_Aim.GetComponent<UISprite>().color = newColor;
 
