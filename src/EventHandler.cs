@@ -533,6 +533,8 @@ public class EventHandler : MonoBehaviour
 		{
 			camChangeBut.GetComponent<BoxCollider>().enabled = true;
 
+			FindEnemy();
+
 			// Interceptor tap: press and release both fall in the middle 60% of the screen width,
 			// less than 7 pixels apart. On a 1280-pixel-wide screen that means x between 256 and
 			// 1024.
