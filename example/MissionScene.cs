@@ -173,7 +173,9 @@ public static class MissionScene
 		GameObject jeepCar = Vehicle<JeppCarBehaviour>("JeepCar3", levels[2], new Vector3(-80.0f, 0.0f, -60.0f), "Soldier");
 		jeepCar.GetComponent<JeppCarBehaviour>().waypoints = Route("LoopRoute3", new Vector3(-80.0f, 0.0f, -20.0f), new Vector3(-40.0f, 0.0f, -40.0f), new Vector3(-80.0f, 0.0f, -80.0f));
 		jeepCar.GetComponent<JeppCarBehaviour>().explosion = Effect("Explosion");
-		Truck("Convoy3", levels[2], new Vector3(40.0f, 0.0f, 0.0f), Route("ConvoyRoute3", new Vector3(40.0f, 0.0f, 200.0f)), false).missionObject = true;
+		TruckBehaviour convoy = Truck("Convoy3", levels[2], new Vector3(40.0f, 0.0f, 0.0f), Route("ConvoyRoute3", new Vector3(40.0f, 0.0f, 200.0f)), false);
+		convoy.missionObject = true;
+		convoy.isPassive = true;
 		// Missions 4 and 5: a tank and a truck each.
 		Tank("Tank4", levels[3], new Vector3(-20.0f, 0.0f, -40.0f), GlobalInfo.AIType.Aggresive, Route("Route4", new Vector3(-20.0f, 0.0f, 0.0f)), allies, enemyMissile);
 		Truck("Truck4", levels[3], new Vector3(20.0f, 0.0f, -60.0f), Route("TruckRoute4", new Vector3(20.0f, 0.0f, 200.0f), new Vector3(20.0f, 0.0f, 400.0f)), false);

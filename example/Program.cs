@@ -107,7 +107,7 @@ public static class Program
 		MissionScene.cameraHandler.transform.position += seat - camera.position;
 	}
 
-	static T Field<T>(string name)
+	public static T Field<T>(string name)
 	{
 		return (T)MissionScene.controller.GetType().GetField(name).GetValue(MissionScene.controller);
 	}

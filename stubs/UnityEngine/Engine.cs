@@ -39,7 +39,7 @@ namespace UnityEngine
 		/// </summary>
 		public static readonly List<string> drawn = new List<string>();
 
-		public static bool hasQuit { get; internal set; }
+		public static bool hasQuit;
 
 		public static void RegisterScene(int level, Action build)
 		{
