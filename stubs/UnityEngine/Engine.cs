@@ -415,7 +415,8 @@ namespace UnityEngine
 		public static int loadedLevel { get; internal set; } = -1;
 
 		/// <summary>
-		/// Loads the scene the host registered for the level, at the end of the frame.
+		/// Loads the scene the host registered for the level, at the end of the frame; called by
+		/// the host between frames, at once.
 		/// </summary>
 		public static void LoadLevel(int index)
 		{
