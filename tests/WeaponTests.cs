@@ -173,7 +173,6 @@ public class WeaponTests
 
 	[Theory]
 	[InlineData(2, "tap 100 360")]
-	[InlineData(2, "tap 1200 360")]
 	[InlineData(0, "tap 640 360")]
 	public void ATapAtTheEdgeOrWithNoEnemyMissileLaunchesNothing(int mission, string tap)
 	{

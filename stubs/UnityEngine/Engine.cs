@@ -67,8 +67,10 @@ namespace UnityEngine
 			}
 			float frameDelta = Time.deltaTime;
 			Time.deltaTime = Time.fixedDeltaTime;
-			for (fixedTime += frameDelta; fixedTime >= Time.fixedDeltaTime; fixedTime -= Time.fixedDeltaTime)
+			fixedTime += frameDelta;
+			while (fixedTime >= Time.fixedDeltaTime)
 			{
+				fixedTime -= Time.fixedDeltaTime;
 				Send("FixedUpdate");
 				foreach (GameObject go in Active())
 				{
