@@ -170,7 +170,7 @@ public static class MissionScene
 		GameObject outpost = Building("Outpost3", new Vector3(100.0f, 0.0f, 60.0f));
 		outpost.GetComponent<BuildingBehaviour>().health = 1.0f;
 		IronCar("IronCar3", levels[2], new Vector3(100.0f, 0.0f, -20.0f), Route("IronRoute3", new Vector3(100.0f, 0.0f, 20.0f)), outpost);
-		GameObject jeepCar = Vehicle<JeppCarBehaviour>("JeepCar3", levels[2], new Vector3(-80.0f, 0.0f, -60.0f), "Soldier");
+		GameObject jeepCar = Unit<JeppCarBehaviour>("JeepCar3", levels[2], new Vector3(-80.0f, 0.0f, -60.0f), "Soldier");
 		jeepCar.GetComponent<JeppCarBehaviour>().waypoints = Route("LoopRoute3", new Vector3(-80.0f, 0.0f, -20.0f), new Vector3(-40.0f, 0.0f, -40.0f), new Vector3(-80.0f, 0.0f, -80.0f));
 		jeepCar.GetComponent<JeppCarBehaviour>().explosion = Effect("Explosion");
 		TruckBehaviour convoy = Truck("Convoy3", levels[2], new Vector3(40.0f, 0.0f, 0.0f), Route("ConvoyRoute3", new Vector3(40.0f, 0.0f, 200.0f)), false);
@@ -269,7 +269,7 @@ public static class MissionScene
 		return waypoints;
 	}
 
-	static GameObject Vehicle<T>(string name, GameObject level, Vector3 position, string tag) where T : MonoBehaviour
+	static GameObject Unit<T>(string name, GameObject level, Vector3 position, string tag) where T : MonoBehaviour
 	{
 		GameObject go = Make(name, level.transform, position, tag);
 		Box(go, new Vector3(6.0f, 4.0f, 8.0f)).center = new Vector3(0.0f, 2.0f, 0.0f);
@@ -279,7 +279,7 @@ public static class MissionScene
 
 	static GameObject Tank(string name, GameObject level, Vector3 position, GlobalInfo.AIType type, Transform[] waypoints, GameObject[] target, GameObject enemyMissile)
 	{
-		GameObject go = Vehicle<TankBehaviour>(name, level, position, "Tank");
+		GameObject go = Unit<TankBehaviour>(name, level, position, "Tank");
 		TankBehaviour tank = go.GetComponent<TankBehaviour>();
 		tank.currentType = type;
 		tank.waypoints = waypoints;
@@ -297,7 +297,7 @@ public static class MissionScene
 
 	static TruckBehaviour Truck(string name, GameObject level, Vector3 position, Transform[] waypoints, bool isJeep)
 	{
-		TruckBehaviour truck = Vehicle<TruckBehaviour>(name, level, position, "Soldier").GetComponent<TruckBehaviour>();
+		TruckBehaviour truck = Unit<TruckBehaviour>(name, level, position, "Soldier").GetComponent<TruckBehaviour>();
 		truck.waypoints = waypoints;
 		truck.isJeep = isJeep;
 		truck.isPassive = isJeep;
@@ -309,7 +309,7 @@ public static class MissionScene
 
 	static void IronCar(string name, GameObject level, Vector3 position, Transform[] waypoints, GameObject target)
 	{
-		IronCarBehaviour car = Vehicle<IronCarBehaviour>(name, level, position, "Soldier").GetComponent<IronCarBehaviour>();
+		IronCarBehaviour car = Unit<IronCarBehaviour>(name, level, position, "Soldier").GetComponent<IronCarBehaviour>();
 		car.waypoints = waypoints;
 		car.target = target;
 		car.explosion = Effect("Explosion");
@@ -321,6 +321,6 @@ public static class MissionScene
 
 	static GameObject Building(string name, Vector3 position)
 	{
-		return Vehicle<BuildingBehaviour>(name, buildings, position, "Building");
+		return Unit<BuildingBehaviour>(name, buildings, position, "Building");
 	}
 }
