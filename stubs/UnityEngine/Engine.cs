@@ -89,7 +89,7 @@ namespace UnityEngine
 				Camera camera = go.GetComponent<Camera>();
 				if (camera != null && camera.enabled)
 				{
-					foreach (MonoBehaviour behaviour in Live().Where(b => b.gameObject == go))
+					foreach (MonoBehaviour behaviour in go.components.OfType<MonoBehaviour>().Where(b => b.enabled).ToArray())
 					{
 						behaviour.Call("OnRenderImage", new RenderTexture { name = "source" }, new RenderTexture { name = "destination" });
 					}

@@ -111,12 +111,14 @@ namespace UnityEngine
 			hitInfo = new RaycastHit();
 			Vector3 dir = direction.normalized;
 			float nearest = distance;
+			float[] o = { origin.x, origin.y, origin.z };
+			float[] d = { dir.x, dir.y, dir.z };
 			foreach (BoxCollider box in Boxes())
 			{
-				float[] o = { origin.x, origin.y, origin.z };
-				float[] d = { dir.x, dir.y, dir.z };
-				float[] low = { box.min.x, box.min.y, box.min.z };
-				float[] high = { box.max.x, box.max.y, box.max.z };
+				Vector3 min = box.min;
+				Vector3 max = box.max;
+				float[] low = { min.x, min.y, min.z };
+				float[] high = { max.x, max.y, max.z };
 				float enter = 0.0f;
 				float exit = nearest;
 				bool inside = true;
@@ -148,7 +150,9 @@ namespace UnityEngine
 			List<Collider> touched = new List<Collider>();
 			foreach (BoxCollider box in Boxes())
 			{
-				Vector3 closest = new Vector3(Mathf.Clamp(position.x, box.min.x, box.max.x), Mathf.Clamp(position.y, box.min.y, box.max.y), Mathf.Clamp(position.z, box.min.z, box.max.z));
+				Vector3 min = box.min;
+				Vector3 max = box.max;
+				Vector3 closest = new Vector3(Mathf.Clamp(position.x, min.x, max.x), Mathf.Clamp(position.y, min.y, max.y), Mathf.Clamp(position.z, min.z, max.z));
 				if (Vector3.Distance(closest, position) <= radius)
 				{
 					touched.Add(box);
