@@ -377,7 +377,7 @@ public class EventHandlerAndroid : MonoBehaviour
 		case 1:		//mission 2
 			missile_Reloading_Time = 20.0f;
 			patriot_Reloading_Time = 1.0f;
-			if(missileLaunchedCount >= 10)
+			if(missileLaunchedCount >= 9)
 			{
 				missile_But.GetComponent<UIButton>().state = UIButtonColor.State.Disabled;
 				
@@ -389,7 +389,7 @@ public class EventHandlerAndroid : MonoBehaviour
 		case 2:		//mission 3
 			missile_Reloading_Time = 17.0f;
 			patriot_Reloading_Time = 1.0f;
-			if(missileLaunchedCount >= 10)
+			if(missileLaunchedCount >= 9)
 			{
 				missile_But.GetComponent<UIButton>().state = UIButtonColor.State.Disabled;
 				
@@ -401,7 +401,7 @@ public class EventHandlerAndroid : MonoBehaviour
 		case 3:		//mission4
 			missile_Reloading_Time = 15.0f;
 			patriot_Reloading_Time = 1.0f;
-			if(missileLaunchedCount >= 13)
+			if(missileLaunchedCount >= 12)
 			{
 				missile_But.GetComponent<UIButton>().state = UIButtonColor.State.Disabled;
 				
@@ -413,7 +413,7 @@ public class EventHandlerAndroid : MonoBehaviour
 		case 4:		//mission5
 			missile_Reloading_Time = 13.0f;
 			patriot_Reloading_Time = 1.0f;
-			if(missileLaunchedCount >= 15)
+			if(missileLaunchedCount >= 14)
 			{
 				missile_But.GetComponent<UIButton>().state = UIButtonColor.State.Disabled;
 				
@@ -425,7 +425,7 @@ public class EventHandlerAndroid : MonoBehaviour
 		case 5:		//mission6
 			missile_Reloading_Time = 5.0f;
 			patriot_Reloading_Time = 1.0f;
-			if(missileLaunchedCount >= 15)
+			if(missileLaunchedCount >= 29)
 			{
 				missile_But.GetComponent<UIButton>().state = UIButtonColor.State.Disabled;
 				

@@ -58,8 +58,6 @@ public class TankBehaviour : MonoBehaviour
 			{
 				if(tgt != null)
 					isTarget = true;
-				else
-					isTarget = false;
 			}
 
 			if(!isTarget)

@@ -20,6 +20,20 @@ public class EnemyTests
 	}
 
 	[Fact]
+	public void AFightingTankShellsAStandingTargetEveryThreeSecondsAfterItsLastListedTargetFalls()
+	{
+		Game.Start(5);
+		BuildingBehaviour first = GameObject.Find("Building1").GetComponent<BuildingBehaviour>();
+		Assert.True(Game.WaitUntil(() => Game.Count("GroundExplosion") == 2, 30));
+		Assert.Equal(8.0f, first.health);
+		Object.Destroy(GameObject.Find("Building2"));
+		Game.Seconds(2.9f);
+		Assert.Equal(8.0f, first.health);
+		Game.Seconds(0.2f);
+		Assert.Equal(7.0f, first.health);
+	}
+
+	[Fact]
 	public void AnIdleTankFiresOnlyWhileInView()
 	{
 		Game.Start(2);

@@ -140,14 +140,16 @@ public class WeaponTests
 		Assert.Equal(1, Game.Count("Wreck"));
 	}
 
-	[Fact]
-	public void AfterTheLastMissileOfTheStockTheReloadNeverEnds()
+	[Theory]
+	[InlineData(false, 14.1f)]
+	[InlineData(true, 17.1f)]
+	public void AfterTheLastMissileOfTheStockTheReloadNeverEnds(bool android, float reload)
 	{
-		Game.Start(2);
+		Game.Start(2, android);
 		for (int i = 0; i < 10; i++)
 		{
 			Game.Missile(i < 2 ? "IdleTank3" : "Ground");
-			Game.Seconds(14.1f);
+			Game.Seconds(reload);
 		}
 		Assert.Equal("0 / 10", Game.Label("missileCount"));
 		Assert.Equal(0.0f, Game.Bar("missile_Sprite"));
