@@ -103,7 +103,7 @@ public static class MissionScene
 		{
 			fields[sprite] = Hud<UISprite>(sprite, childPanel, true).gameObject;
 		}
-		foreach (string shown in new[] { "cannon_Lock", "missile_Normal_Lock", "missile_Green_Lock", "fire_Anim", "overHeat", "brokenWindow", "tvAnim", "gameOver",
+		foreach (string shown in new[] { "cannon_Lock", "missile_Normal_Lock", "missile_Green_Lock", "fire_Anim", "overHeat", "brokenWindow", "tvAnim",
 			"topLeftSprite", "leftSprite", "bottomLeftSprite", "topRightSprite", "rightSprite", "bottomRightSprite" })
 		{
 			fields[shown] = Hud<UISprite>(shown, childPanel, false).gameObject;
@@ -113,6 +113,8 @@ public static class MissionScene
 			fields[panel] = Make(panel, uiRoot.transform, Vector3.zero);
 			((GameObject)fields[panel]).SetActive(false);
 		}
+		// The game-over banner stays out of the panels that GameOver hides.
+		fields["gameOver"] = Hud<UISprite>("gameOver", uiRoot, false).gameObject;
 		foreach (string button in new[] { "resumeBut", "exitBut" })
 		{
 			fields[button] = Hud<UIButton>(button, (GameObject)fields["pausePanel"], true).gameObject;

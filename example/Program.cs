@@ -41,11 +41,16 @@ public static class Program
 		switch (words[0])
 		{
 		case "set":
-			FieldInfo field = typeof(GlobalInfo.MainGameInfo).GetField(words[1]);
+			FieldInfo field = Found(typeof(GlobalInfo.MainGameInfo).GetField(words[1]), "field " + words[1]);
 			field.SetValue(null, Convert.ChangeType(words[2], field.FieldType));
 			break;
 		case "mission":
-			GlobalInfo.MainGameInfo.currentMission = int.Parse(words[1]);
+			int mission = int.Parse(words[1]);
+			if (mission < 0 || mission >= MissionScene.enemies.Length)
+			{
+				throw new ArgumentException("missions are 0 to " + (MissionScene.enemies.Length - 1));
+			}
+			GlobalInfo.MainGameInfo.currentMission = mission;
 			Application.LoadLevel(2);
 			break;
 		case "frames":
@@ -73,11 +78,11 @@ public static class Program
 			Input.SetKey(key, false);
 			break;
 		case "click":
-			GameObject.Find("GameManager").SendMessage(words[1], SendMessageOptions.RequireReceiver);
+			Found(GameObject.Find("GameManager"), "GameManager").SendMessage(words[1], SendMessageOptions.RequireReceiver);
 			Frames(1);
 			break;
 		case "aim":
-			Aim(GameObject.Find(words[1]));
+			Aim(Found(GameObject.Find(words[1]), words[1]));
 			break;
 		case "gizmos":
 			Engine.DrawGizmos();
@@ -85,6 +90,18 @@ public static class Program
 		default:
 			throw new ArgumentException("unknown command");
 		}
+	}
+
+	/// <summary>
+	/// The value, or a bad-input error when the command names what is not there.
+	/// </summary>
+	static T Found<T>(T value, string what) where T : class
+	{
+		if (value == null)
+		{
+			throw new ArgumentException(what + " is not found");
+		}
+		return value;
 	}
 
 	public static void Frames(int count)
@@ -114,7 +131,7 @@ public static class Program
 
 	static string Shown(params string[] names)
 	{
-		return string.Join(" ", names.Where(n => MissionScene.controller.GetType().GetField(n) != null && Field<GameObject>(n).activeSelf));
+		return string.Join(" ", names.Where(n => MissionScene.controller.GetType().GetField(n) != null && Field<GameObject>(n).activeInHierarchy));
 	}
 
 	public static string State()

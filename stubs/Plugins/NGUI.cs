@@ -16,7 +16,6 @@ public class UIButtonColor : MonoBehaviour
 	public enum State
 	{
 		Normal,
-		Hover,
 		Pressed,
 		Disabled
 	}

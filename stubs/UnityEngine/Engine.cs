@@ -47,8 +47,8 @@ namespace UnityEngine
 		}
 
 		/// <summary>
-		/// Runs one frame of the given seconds: Start, fixed steps, Update, coroutines, image
-		/// effects, OnGUI, then the end of the frame.
+		/// Runs one frame of the given seconds: Start, fixed steps, Update, coroutines, the
+		/// destroys that are due, image effects, OnGUI, then the end of the frame.
 		/// </summary>
 		public static void Frame(float seconds)
 		{
@@ -84,6 +84,14 @@ namespace UnityEngine
 			Time.deltaTime = frameDelta;
 			Send("Update");
 			Resume(false);
+			foreach (KeyValuePair<Object, float> entry in destroys.ToArray())
+			{
+				if (entry.Value <= Time.time)
+				{
+					destroys.Remove(entry);
+					DestroyNow(entry.Key);
+				}
+			}
 			foreach (GameObject go in Active())
 			{
 				Camera camera = go.GetComponent<Camera>();
@@ -96,14 +104,6 @@ namespace UnityEngine
 				}
 			}
 			Send("OnGUI");
-			foreach (KeyValuePair<Object, float> entry in destroys.ToArray())
-			{
-				if (entry.Value <= Time.time)
-				{
-					destroys.Remove(entry);
-					DestroyNow(entry.Key);
-				}
-			}
 			Resume(true);
 			Input.EndFrame();
 			inFrame = false;
@@ -144,6 +144,7 @@ namespace UnityEngine
 			}
 			coroutines.Clear();
 			destroys.Clear();
+			drawn.Clear();
 			Application.loadedLevel = level;
 			scenes[level]();
 		}

@@ -54,11 +54,6 @@ namespace UnityEngine
 			return new Vector3(a.x * d, a.y * d, a.z * d);
 		}
 
-		public static Vector3 operator *(float d, Vector3 a)
-		{
-			return a * d;
-		}
-
 		public static float Dot(Vector3 a, Vector3 b)
 		{
 			return a.x * b.x + a.y * b.y + a.z * b.z;
