@@ -46,6 +46,20 @@ public class EnemyTests
 	}
 
 	[Fact]
+	public void AnAggressiveTankOutOfViewStopsWithoutFiring()
+	{
+		Game.Start(1);
+		GameObject tank = Game.Enemy("Tank2");
+		Game.Do("axis 100 0");
+		Game.Seconds(0.1f);
+		Game.Do("axis 0 0");
+		Assert.True(Game.WaitUntil(() => tank.transform.position.z > 19.0f, 15));
+		Game.Seconds(2);
+		Assert.True(tank.transform.position.z < 21.0f);
+		Assert.Empty(Game.Tagged("EnemyMissile"));
+	}
+
+	[Fact]
 	public void AHitJeepStartsTenSecondsLaterAndAMissionObjectIgnoresHits()
 	{
 		Game.Start(0);

@@ -16,6 +16,7 @@ static class Game
 		GlobalInfo.MainGameInfo.tutorialFlag = false;
 		Time.timeScale = 1.0f;
 		Engine.hasQuit = false;
+		PlayerPrefs.SetInt("MaxLevel", 0);
 		ConsoliAds.Instance.calls.Clear();
 		Input.SetButton("Fire1", false);
 		Do("axis 0 0");

@@ -4,15 +4,17 @@ using Xunit;
 
 public class MissionTests
 {
-	[Fact]
-	public void Mission1CountsDownFromSixtyWithTheCannonOnly()
+	[Theory]
+	[InlineData(false)]
+	[InlineData(true)]
+	public void Mission1CountsDownFromSixtyWithTheCannonOnly(bool android)
 	{
-		Game.Start(0);
+		Game.Start(0, android);
 		Game.Seconds(10);
 		Assert.InRange(int.Parse(Game.Label("time_Label").Substring(5)), 49, 50);
 		Assert.False(Game.Hud("missile_But").activeSelf);
 		Assert.False(Program.Field<UISlider>("missile_Sprite").gameObject.activeSelf);
-		Assert.Contains("LogScreen DroneAttack_0", ConsoliAds.Instance.calls);
+		Assert.EndsWith("_0", Assert.Single(ConsoliAds.Instance.calls, c => c.StartsWith("LogScreen ")));
 	}
 
 	[Theory]
@@ -47,44 +49,59 @@ public class MissionTests
 		Assert.Equal(GlobalInfo.AIType.Aggresive, reinforcement.GetComponent<TankBehaviour>().currentType);
 	}
 
+	/// <summary>
+	/// Each row brings its cause to the edge without a loss, then over it, and the banner shows
+	/// within the next frames.
+	/// </summary>
 	[Theory]
-	[InlineData("health")]
-	[InlineData("time")]
-	[InlineData("allies")]
-	[InlineData("truck")]
-	public void EachLossShowsGameOverThenTheFailedPanelWithAnAd(string cause)
+	[InlineData("health", false)]
+	[InlineData("health", true)]
+	[InlineData("time", false)]
+	[InlineData("allies", false)]
+	[InlineData("truck", false)]
+	public void EachLossShowsGameOverThenTheFailedPanelWithAnAd(string cause, bool android)
 	{
-		Game.Start(cause == "time" ? 0 : 1);
+		Game.Start(cause == "time" ? 0 : 1, android);
+		GameObject gameOver = Game.Hud("gameOver");
 		switch (cause)
 		{
 		case "health":
-			GameObject.Find("GameManager").SendMessage("OnDamage", 300.0f, SendMessageOptions.DontRequireReceiver);
+			GameObject.Find("GameManager").SendMessage("OnDamage", 299.0f, SendMessageOptions.DontRequireReceiver);
+			Game.Seconds(1);
+			Assert.False(gameOver.activeInHierarchy);
+			GameObject.Find("GameManager").SendMessage("OnDamage", 1.0f, SendMessageOptions.DontRequireReceiver);
 			break;
 		case "time":
-			Game.Seconds(58);
-			Assert.False(Game.Hud("gameOver").activeSelf);
+			Game.Seconds(58.9f);
+			Assert.False(gameOver.activeInHierarchy);
+			Game.Seconds(0.2f);
 			break;
 		case "allies":
 			Game.Missile("AlliedTank2");
 			Game.Seconds(15);
+			Assert.False(gameOver.activeInHierarchy);
 			Game.Missile("AlliedTank2");
+			Assert.True(Game.WaitUntil(() => Game.Hud("mission2_alliedforce").transform.childCount <= 2, 3));
+			break;
+		case "truck":
+			Assert.True(Game.WaitUntil(() => !Game.Enemy("Truck2").activeSelf, 60));
 			break;
 		}
-		Assert.True(Game.WaitUntil(() => Game.Hud("gameOver").activeSelf, 60));
+		Assert.True(Game.WaitUntil(() => gameOver.activeInHierarchy, 0.05f));
 		Assert.True(GlobalInfo.MainGameInfo.pauseFlag);
-		Assert.Equal(cause == "allies", Game.Hud("mission2_alliedforce").transform.childCount <= 2);
-		Assert.Equal(cause == "truck", !Game.Enemy("Truck2").activeSelf);
 		Assert.DoesNotContain("ShowAd 3", ConsoliAds.Instance.calls);
 		Game.Seconds(3.1f);
-		Assert.False(Game.Hud("gameOver").activeSelf);
-		Assert.True(Game.Hud("failedPanel").activeSelf);
+		Assert.False(gameOver.activeInHierarchy);
+		Assert.True(Game.Hud("failedPanel").activeInHierarchy);
 		Assert.Contains("ShowAd 3", ConsoliAds.Instance.calls);
 	}
 
-	[Fact]
-	public void ClearingMission1RaisesTheMissionAndLeadsThroughTheBriefToMission2()
+	[Theory]
+	[InlineData(false, "12 / 12")]
+	[InlineData(true, "10 / 10")]
+	public void ClearingMission1RaisesTheMissionAndLeadsThroughTheBriefToMission2(bool android, string stock)
 	{
-		Game.Start(0);
+		Game.Start(0, android);
 		Game.Burst("Truck1", 0.2f);
 		Game.Burst("Jeep1", 0.2f);
 		Assert.Equal(1, GlobalInfo.MainGameInfo.currentMission);
@@ -101,7 +118,7 @@ public class MissionTests
 		Game.Do("click OnClearPlayPressed");
 		Assert.False(GlobalInfo.MainGameInfo.pauseFlag);
 		Assert.True(Program.Field<GameObject[]>("missionLevels")[1].activeSelf);
-		Assert.Equal("12 / 12", Game.Label("missileCount"));
+		Assert.Equal(stock, Game.Label("missileCount"));
 	}
 
 	[Fact]
@@ -111,9 +128,11 @@ public class MissionTests
 		Game.Burst("Truck1", 0.2f);
 		Game.Burst("Jeep1", 0.2f);
 		Game.Seconds(1.1f);
+		MonoBehaviour cleared = MissionScene.controller;
 		Game.Do("click OnReplay");
+		Assert.NotSame(cleared, MissionScene.controller);
 		Assert.Equal(0, GlobalInfo.MainGameInfo.currentMission);
-		Assert.True(PlayerPrefs.GetInt("MaxLevel") >= 1);
+		Assert.Equal(1, PlayerPrefs.GetInt("MaxLevel"));
 		Assert.Equal("Time:59", Game.Label("time_Label"));
 	}
 
@@ -139,15 +158,18 @@ public class MissionTests
 	public void PauseFreezesTheMissionUntilResume()
 	{
 		Game.Start(1);
+		Game.Missile("Tank2");
 		Game.Seconds(1);
 		Game.Do("click OnEscapeState");
 		string time = Game.Label("time_Label");
+		float reload = Game.Bar("missile_Sprite");
 		Vector3 tank = Game.Enemy("Tank2").transform.position;
 		Assert.True(Game.Hud("pausePanel").activeSelf);
 		Assert.False(Game.Hud("uiMainPanel").activeSelf);
 		Assert.Contains("ShowAd 2", ConsoliAds.Instance.calls);
 		Game.Seconds(5);
 		Assert.Equal(time, Game.Label("time_Label"));
+		Assert.Equal(reload, Game.Bar("missile_Sprite"));
 		Assert.Equal(tank, Game.Enemy("Tank2").transform.position);
 		Game.Do("click OnEscapeResume");
 		Assert.False(Game.Hud("pausePanel").activeSelf);
@@ -159,7 +181,6 @@ public class MissionTests
 	public void ExitAsksFirstAndYesSavesMaxLevelAndQuits()
 	{
 		Game.Start(3);
-		PlayerPrefs.SetInt("MaxLevel", 0);
 		Game.Do("click OnExitGame");
 		Assert.True(Game.Hud("exitPanel").activeSelf);
 		Assert.Equal(0.0f, AudioListener.volume);
@@ -178,9 +199,10 @@ public class MissionTests
 	{
 		Game.Start(2);
 		PlayerPrefs.SetInt("MaxLevel", 4);
+		MonoBehaviour played = MissionScene.controller;
 		Game.Do("click OnReplay");
 		Assert.Equal(4, PlayerPrefs.GetInt("MaxLevel"));
-		Assert.Equal(2, Application.loadedLevel);
+		Assert.NotSame(played, MissionScene.controller);
 		Assert.Equal(2, GlobalInfo.MainGameInfo.currentMission);
 		PlayerPrefs.SetInt("MaxLevel", 0);
 		Game.Do("click OnMainMenu");

@@ -4,10 +4,12 @@ using Xunit;
 
 public class WeaponTests
 {
-	[Fact]
-	public void TheAxesMoveTheRigWhichGlidesOnAndStaysInsideThePlayArea()
+	[Theory]
+	[InlineData(false)]
+	[InlineData(true)]
+	public void TheAxesMoveTheRigWhichGlidesOnAndStaysInsideThePlayArea(bool android)
 	{
-		Game.Start(0);
+		Game.Start(0, android);
 		Transform rig = MissionScene.cameraHandler.transform;
 		float x = rig.position.x;
 		Game.Do("axis 1 0");
@@ -78,10 +80,12 @@ public class WeaponTests
 		Assert.Equal(0, Game.Count("Spark"));
 	}
 
-	[Fact]
-	public void ABurstDestroysTheSoldierUnderTheCrosshairAndPlacesSparks()
+	[Theory]
+	[InlineData(false)]
+	[InlineData(true)]
+	public void ABurstDestroysTheSoldierUnderTheCrosshairAndPlacesSparks(bool android)
 	{
-		Game.Start(0);
+		Game.Start(0, android);
 		Game.Burst("Truck1", 0.5f);
 		Assert.False(Game.Enemy("Truck1"));
 		Assert.Equal("30", Game.Label("point"));
@@ -140,6 +144,16 @@ public class WeaponTests
 		Assert.Equal(1, Game.Count("Wreck"));
 	}
 
+	[Fact]
+	public void AMissileBlastSparesWhatLiesOutsideItsRadius()
+	{
+		Game.Start(2);
+		Game.Missile("IronCar3");
+		Assert.True(Game.WaitUntil(() => !Game.Enemy("IronCar3"), 3));
+		Assert.True(GameObject.Find("Outpost3"));
+		Assert.True(Game.Enemy("Convoy3"));
+	}
+
 	[Theory]
 	[InlineData(false, 14.1f)]
 	[InlineData(true, 17.1f)]
@@ -159,13 +173,18 @@ public class WeaponTests
 		Assert.Equal(0.0f, Game.Bar("missile_Sprite"));
 	}
 
-	[Fact]
-	public void ATapInTheMiddleLaunchesAnInterceptorThatDestroysTheEnemyMissile()
+	[Theory]
+	[InlineData(false)]
+	[InlineData(true)]
+	public void ATapInTheMiddleLaunchesAnInterceptorThatDestroysTheEnemyMissileAndReloads(bool android)
 	{
-		Game.Start(2);
+		Game.Start(2, android);
 		Assert.True(Game.WaitUntil(() => Game.Tagged("EnemyMissile").Length > 0, 10));
 		GameObject enemyMissile = Game.Tagged("EnemyMissile")[0];
 		Game.Do("tap 640 360");
+		Assert.Single(Game.Tagged("Missile"));
+		Game.Do("tap 640 360");
+		Assert.True(enemyMissile);
 		Assert.Single(Game.Tagged("Missile"));
 		Game.Seconds(1.5f);
 		Assert.False(enemyMissile);
@@ -179,15 +198,17 @@ public class WeaponTests
 	public void ATapAtTheEdgeOrWithNoEnemyMissileLaunchesNothing(int mission, string tap)
 	{
 		Game.Start(mission);
-		Game.WaitUntil(() => Game.Tagged("EnemyMissile").Length > 0, 10);
+		Assert.Equal(mission == 2, Game.WaitUntil(() => Game.Tagged("EnemyMissile").Length > 0, 10));
 		Game.Do(tap);
 		Assert.Empty(Game.Tagged("Missile"));
 	}
 
-	[Fact]
-	public void AnEnemyMissileThatReachesTheCameraCosts20HealthBreaksTheWindowAndShakes()
+	[Theory]
+	[InlineData(false)]
+	[InlineData(true)]
+	public void AnEnemyMissileThatReachesTheCameraCosts20HealthBreaksTheWindowAndShakes(bool android)
 	{
-		Game.Start(2);
+		Game.Start(2, android);
 		Assert.True(Game.WaitUntil(() => Game.Bar("armor") < 1.0f, 15));
 		Assert.Equal(280.0f / 300.0f, Game.Bar("armor"), 3);
 		Assert.True(Game.Hud("brokenWindow").activeSelf);
@@ -197,10 +218,12 @@ public class WeaponTests
 		Assert.NotEqual(Vector3.zero, Camera.main.transform.localPosition);
 	}
 
-	[Fact]
-	public void TheFirstShotAlertsTheMissionsEnemies()
+	[Theory]
+	[InlineData(false)]
+	[InlineData(true)]
+	public void OnlyTheFirstShotAlertsTheMissionsEnemies(bool android)
 	{
-		Game.Start(1);
+		Game.Start(1, android);
 		GameObject waiting = Game.Enemy("WaitingTank2");
 		Vector3 start = waiting.transform.position;
 		Game.Seconds(1);
@@ -210,5 +233,9 @@ public class WeaponTests
 		Assert.Equal(GlobalInfo.AIType.Aggresive, waiting.GetComponent<TankBehaviour>().currentType);
 		Game.Seconds(3);
 		Assert.True(Vector3.Distance(start, waiting.transform.position) > 5.0f);
+		Assert.True(Game.WaitUntil(() => waiting.GetComponent<TankBehaviour>().currentType == GlobalInfo.AIType.Waiting, 5));
+		Game.Do("fire down");
+		Game.Do("fire up");
+		Assert.Equal(GlobalInfo.AIType.Waiting, waiting.GetComponent<TankBehaviour>().currentType);
 	}
 }
