@@ -155,17 +155,18 @@ public class WeaponTests
 	}
 
 	[Theory]
-	[InlineData(false, 14.1f)]
-	[InlineData(true, 17.1f)]
-	public void AfterTheLastMissileOfTheStockTheReloadNeverEnds(bool android, float reload)
+	[InlineData(false, 2, "IdleTank3", 10, 14.1f)]
+	[InlineData(true, 2, "IdleTank3", 10, 17.1f)]
+	[InlineData(true, 5, "Tank6", 30, 5.1f)]
+	public void AfterTheLastMissileOfTheStockTheReloadNeverEnds(bool android, int mission, string tank, int stock, float reload)
 	{
-		Game.Start(2, android);
-		for (int i = 0; i < 10; i++)
+		Game.Start(mission, android);
+		for (int i = 0; i < stock; i++)
 		{
-			Game.Missile(i < 2 ? "IdleTank3" : "Ground");
+			Game.Missile(i < 2 ? tank : "Ground");
 			Game.Seconds(reload);
 		}
-		Assert.Equal("0 / 10", Game.Label("missileCount"));
+		Assert.Equal("0 / " + stock, Game.Label("missileCount"));
 		Assert.Equal(0.0f, Game.Bar("missile_Sprite"));
 		Game.Missile("Ground");
 		Game.Seconds(1);
