@@ -1001,8 +1001,8 @@ public class EventHandlerAndroid : MonoBehaviour
 	}
 	
 	/// <summary>
-	/// Everything here is skipped when the centre ray hits nothing. On release a missile launches
-	/// or the cannon stops.
+	/// On release a missile launches where the centre ray hits something, and the cannon stops
+	/// wherever it points.
 	/// </summary>
 	public void OnShotReleased()
 	{
@@ -1015,7 +1015,7 @@ public class EventHandlerAndroid : MonoBehaviour
 		
 		RaycastHit hit;
 		
-		if (Physics.Raycast (ray, out hit, Mathf.Infinity))
+		if (Physics.Raycast (ray, out hit, Mathf.Infinity) || GlobalInfo.MainGameInfo.currentWeapon == GlobalInfo.WeaponMode.Rifle)
 		{
 			switch (GlobalInfo.MainGameInfo.currentWeapon)
 			{

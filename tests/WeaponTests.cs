@@ -114,15 +114,23 @@ public class WeaponTests
 		Game.Do("fire up");
 	}
 
-	[Fact]
-	public void AShortBurstLeavesNoHeat()
+	[Theory]
+	[InlineData(false, false, 1.0f)]
+	[InlineData(false, true, 1.0f)]
+	[InlineData(true, true, 0.05f)]
+	public void AShortBurstLeavesNoHeat(bool android, bool overTheSky, float seconds)
 	{
-		Game.Start(1);
+		Game.Start(1, android);
+		if (overTheSky)
+		{
+			Camera.main.transform.localRotation = Quaternion.LookRotation(new Vector3(0.0f, 1.0f, 1.0f));
+		}
 		Game.Do("fire down");
-		Game.Seconds(1);
+		Game.Seconds(seconds);
 		Assert.InRange(Game.Bar("cannon_Sprite"), 0.15f, 0.25f);
 		Game.Do("fire up");
 		Assert.Equal(0.0f, Game.Bar("cannon_Sprite"));
+		Assert.False(Game.Hud("fire_Anim").activeSelf);
 	}
 
 	[Fact]
