@@ -938,13 +938,13 @@ public class EventHandler : MonoBehaviour
 			// Having the missile selected cancels any cannon burst, every frame.
 			rifle_Shot_Flag = false;
 
-			missile_But.GetComponent<UIButton>().state = UIButtonColor.State.Pressed;
+			missile_But.GetComponent<UIButton>().state = missile_Reloading_Time == Mathf.Infinity ? UIButtonColor.State.Disabled : UIButtonColor.State.Pressed;
 
 			rifle_But.GetComponent<UIButton>().state = UIButtonColor.State.Normal;
 		}
 		else if(GlobalInfo.MainGameInfo.currentWeapon == GlobalInfo.WeaponMode.Rifle)
 		{
-			missile_But.GetComponent<UIButton>().state = UIButtonColor.State.Normal;
+			missile_But.GetComponent<UIButton>().state = missile_Reloading_Time == Mathf.Infinity ? UIButtonColor.State.Disabled : UIButtonColor.State.Normal;
 
 			rifle_But.GetComponent<UIButton>().state = UIButtonColor.State.Pressed;
 		}
