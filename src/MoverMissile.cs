@@ -150,7 +150,7 @@ public class MoverMissile : MonoBehaviour
             {
                 if (locked == false && !target)
                 {
-                    float tmptargetdist = 0.0f;
+                    float tmptargetdist = Mathf.Infinity;
                     if (GameObject.FindGameObjectsWithTag(targettag).Length > 0)
                     {
                         GameObject[] tmptargets = GameObject.FindGameObjectsWithTag(targettag);
