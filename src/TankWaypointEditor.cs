@@ -22,6 +22,7 @@ public class TankWaypointEditor : MonoBehaviour
 	
 	void OnDrawGizmos()
 	{
+		wayPoints.Clear();
 		
 		foreach(Transform t in transform)
 		{
