@@ -112,7 +112,7 @@ public class IronCarBehaviour : MonoBehaviour
 	{
 		health -= val;
 
-		if(health < 0f)
+		if(health < 0f && health + val >= 0f)
 		{
 			Vector3 pos = new Vector3(transform.position.x, transform.position.y+20, transform.position.z);
 			GameObject explode = (GameObject)Instantiate(explosion, pos, Quaternion.identity);

@@ -59,7 +59,7 @@ public class JeppCarBehaviour : MonoBehaviour
 		
 		// Dies only below zero; exactly 0 survives. Scores 30 and spawns the explosion 20 units
 		// above.
-		if(health < 0f)
+		if(health < 0f && health + val >= 0f)
 		{
 			Vector3 pos = new Vector3(transform.position.x, transform.position.y+20, transform.position.z);
 			GameObject explode = (GameObject)Instantiate(explosion, pos, Quaternion.identity);

@@ -201,7 +201,7 @@ public class TankBehaviour : MonoBehaviour
 	{
 		health -= val;
 		
-		if(health < 0f)
+		if(health < 0f && health + val >= 0f)
 		{
 			GameObject tmpExplosion = (GameObject)Instantiate(explosion, transform.position, Quaternion.identity);
 			// The wreck keeps the tank's rotation; the kill scores 50.
