@@ -574,7 +574,7 @@ public class EventHandler : MonoBehaviour
 						// random depth between -40 and -30.
 						Vector3 patriotMissilePos = new Vector3(-120.0f, 0.0f, Random.Range(-40.0f, -30.0f));
 
-						GameObject gb = (GameObject)Instantiate(patriotMissile, Camera.main.transform.position + patriotMissilePos, Quaternion.LookRotation(shotAngle.forward));
+						Instantiate(patriotMissile, Camera.main.transform.position + patriotMissilePos, Quaternion.LookRotation(shotAngle.forward));
 						
 						patriot_Sprite.value = 0.0f;
 
@@ -760,9 +760,9 @@ public class EventHandler : MonoBehaviour
 
 				if (Physics.Raycast (ray, out hit, Mathf.Infinity))
 				{
-					GameObject tempSpark = (GameObject)Instantiate(sparkPrefab,hit.point,Quaternion.identity);
+					Instantiate(sparkPrefab,hit.point,Quaternion.identity);
 
-					GameObject tempBombedSite = (GameObject)Instantiate(bombedSite,hit.point + new Vector3(0.0f, 1.0f, 0.0f),Quaternion.identity);
+					Instantiate(bombedSite,hit.point + new Vector3(0.0f, 1.0f, 0.0f),Quaternion.identity);
 			
 					rifle_bullet_time = 0.0f;			
 				}
@@ -1052,13 +1052,11 @@ public class EventHandler : MonoBehaviour
 
 					Vector3 missilePos = new Vector3(-120.0f, 0.0f, Random.Range(-40.0f, -30.0f));
 
-					GameObject gb = (GameObject)Instantiate(player_airToGroundMissile, Camera.main.transform.position + missilePos, Quaternion.LookRotation(shotAngle.forward));
+					Instantiate(player_airToGroundMissile, Camera.main.transform.position + missilePos, Quaternion.LookRotation(shotAngle.forward));
 					
 					missile_Sprite.value = 0.0f;
 
 					missil_Launched_Flag = true;
-
-					Vector3 touchPos = hit.point;
 
 					// A tank within 50 units of the aim point turns the missile crosshair green
 					// with a short scale pop. The break stops at the first tank found.

@@ -51,9 +51,9 @@ public class IronCarBehaviour : MonoBehaviour
 			{
 				if(target != null)
 				{
-					GameObject flame = (GameObject)Instantiate(shotFlame, transform.position + new Vector3(0, 2.5f, 1.5f), Quaternion.identity);
+					Instantiate(shotFlame, transform.position + new Vector3(0, 2.5f, 1.5f), Quaternion.identity);
 					target.SendMessage("Damage", 0.5f, SendMessageOptions.DontRequireReceiver);
-					GameObject explosion = (GameObject)Instantiate(buildingExplosion, target.transform.position + new Vector3(UnityEngine.Random.Range(-3f,3f), 0.5f, UnityEngine.Random.Range(-3f,3f)), Quaternion.identity);
+					Instantiate(buildingExplosion, target.transform.position + new Vector3(UnityEngine.Random.Range(-3f,3f), 0.5f, UnityEngine.Random.Range(-3f,3f)), Quaternion.identity);
 					timeCounter = 0.0f;
 				}
 				else
@@ -115,7 +115,7 @@ public class IronCarBehaviour : MonoBehaviour
 		if(health < 0f && health + val >= 0f)
 		{
 			Vector3 pos = new Vector3(transform.position.x, transform.position.y+20, transform.position.z);
-			GameObject explode = (GameObject)Instantiate(explosion, pos, Quaternion.identity);
+			Instantiate(explosion, pos, Quaternion.identity);
 
 			GlobalInfo.MainGameInfo.point += 30;
 

@@ -62,7 +62,7 @@ public class JeppCarBehaviour : MonoBehaviour
 		if(health < 0f && health + val >= 0f)
 		{
 			Vector3 pos = new Vector3(transform.position.x, transform.position.y+20, transform.position.z);
-			GameObject explode = (GameObject)Instantiate(explosion, pos, Quaternion.identity);
+			Instantiate(explosion, pos, Quaternion.identity);
 
 			GlobalInfo.MainGameInfo.point += 30;
 

@@ -123,8 +123,6 @@ public class MoverMissile : MonoBehaviour
 
         RaycastHit hit;
 
-        Vector3 temPosition = Vector3.zero;
-
         if (Physics.Raycast(ray, out hit, Mathf.Infinity))
         {
             temp.transform.position = hit.point;
@@ -222,9 +220,9 @@ public class MoverMissile : MonoBehaviour
             {
                 Vector3 tmpPoint = new Vector3(hit.point.x, hit.point.y + 3, hit.point.z);
 
-                GameObject tmpExplosion = (GameObject)Instantiate(explosion, tmpPoint, Quaternion.identity);
+                Instantiate(explosion, tmpPoint, Quaternion.identity);
 
-                GameObject tmpSkid = (GameObject)Instantiate(skid, tmpPoint, Quaternion.identity);
+                Instantiate(skid, tmpPoint, Quaternion.identity);
 
 				// Every Tank, Soldier, Building or AlliedTank collider within radius takes 70,
 				// allied ones included.
@@ -297,7 +295,7 @@ public class MoverMissile : MonoBehaviour
                         Destroy(target);
                         Destroy(temp);
 
-                        GameObject tmpExplosion = (GameObject)Instantiate(patriotExplosion, target.transform.position, Quaternion.identity);
+                        Instantiate(patriotExplosion, target.transform.position, Quaternion.identity);
 
                     }
                 }
@@ -307,7 +305,7 @@ public class MoverMissile : MonoBehaviour
                     Destroy(this.gameObject);
                     Destroy(temp);
 
-                    GameObject tmpExplosion = (GameObject)Instantiate(patriotExplosion,  this.transform.position, Quaternion.identity);
+                    Instantiate(patriotExplosion,  this.transform.position, Quaternion.identity);
                 }
             }
         }

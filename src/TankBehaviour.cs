@@ -78,9 +78,9 @@ public class TankBehaviour : MonoBehaviour
 					if(timeCounter >= 3.0f)
 					{
 						timeCounter = 0.0f;
-						GameObject flame = (GameObject)Instantiate(shotExplosion, shotPos.position, Quaternion.identity);
+						Instantiate(shotExplosion, shotPos.position, Quaternion.identity);
 						go.SendMessage("Damage", 1f, SendMessageOptions.DontRequireReceiver);
-						GameObject explosion = (GameObject)Instantiate(groundExplosion, lookTarget, Quaternion.identity);
+						Instantiate(groundExplosion, lookTarget, Quaternion.identity);
 					}
 					// Only the first live entry is aimed at, advances the timer and takes 1 damage
 					// every 3 seconds.
@@ -189,7 +189,7 @@ public class TankBehaviour : MonoBehaviour
 		{
 			yield return new WaitForSeconds(1);
 		    // Subtracting (0,0,-3) puts the spawn 3 units along world +z from shotPos.
-		    GameObject gToAMissile = (GameObject)Instantiate(groundToAirMissile, shotPos.transform.position - new Vector3(0,0,-3), Quaternion.identity);
+		    Instantiate(groundToAirMissile, shotPos.transform.position - new Vector3(0,0,-3), Quaternion.identity);
 		}
 
 		yield return new WaitForSeconds(3);
@@ -203,9 +203,9 @@ public class TankBehaviour : MonoBehaviour
 		
 		if(health < 0f && health + val >= 0f)
 		{
-			GameObject tmpExplosion = (GameObject)Instantiate(explosion, transform.position, Quaternion.identity);
+			Instantiate(explosion, transform.position, Quaternion.identity);
 			// The wreck keeps the tank's rotation; the kill scores 50.
-			GameObject tmpTank = (GameObject)Instantiate(destroyedTank, transform.position, transform.rotation);
+			Instantiate(destroyedTank, transform.position, transform.rotation);
 
 			GlobalInfo.MainGameInfo.point += 50;
 
