@@ -62,9 +62,9 @@ public class EventHandlerAndroid : MonoBehaviour
 	/// <summary>
 	/// Set by a press in the middle of the screen. Used to detect an interceptor tap.
 	/// </summary>
-	private bool missilePressFlag = false;
+	private bool patriotPressFlag = false;
 
-	private Vector3 missilePressPos = Vector3.zero;
+	private Vector3 patriotPressPos = Vector3.zero;
 
 	private Vector3 pressPos = Vector3.zero;
 
@@ -523,17 +523,17 @@ public class EventHandlerAndroid : MonoBehaviour
 				
 				if(pressPos.x > Screen.width * 0.2f && pressPos.x < Screen.width * 0.8f)
 				{
-					missilePressFlag = true;
+					patriotPressFlag = true;
 					
-					missilePressPos = Input.mousePosition;
+					patriotPressPos = Input.mousePosition;
 				}
 			}
 			
-			if (Input.GetMouseButtonUp (0) && missilePressFlag)
+			if (Input.GetMouseButtonUp (0) && patriotPressFlag)
 			{
 				releasePos = Input.mousePosition;
 				
-				if(releasePos.x > Screen.width * 0.2f && releasePos.x < Screen.width * 0.8f && Vector3.Distance(missilePressPos, releasePos) < 7.0f)
+				if(releasePos.x > Screen.width * 0.2f && releasePos.x < Screen.width * 0.8f && Vector3.Distance(patriotPressPos, releasePos) < 7.0f)
 				{
 					//patriot
 					//ray set
@@ -565,7 +565,7 @@ public class EventHandlerAndroid : MonoBehaviour
 					}
 				}
 				
-				missilePressPos = Vector3.zero;
+				patriotPressPos = Vector3.zero;
 			}
 
 		}
