@@ -136,7 +136,7 @@ public class EventHandlerAndroid : MonoBehaviour
 	/// Keeps GameOver from starting more than once, because the loss condition stays true on every
 	/// later frame.
 	/// </summary>
-	bool bFlag = false;
+	bool gameOverFlag = false;
 
 	//mission6 temp
 	public GameObject gameOver;
@@ -457,10 +457,10 @@ public class EventHandlerAndroid : MonoBehaviour
 			
 			GlobalInfo.MainGameInfo.pauseFlag = true;
 
-			if(bFlag == false)
+			if(gameOverFlag == false)
 				StartCoroutine (GameOver ());
 
-			bFlag = true;
+			gameOverFlag = true;
 		}
 		
 		// Valid indexes are 0 to 6. Index 6 means every mission is cleared and is never used to
