@@ -12,7 +12,7 @@ public class EventHandler : MonoBehaviour
 	//Missile
 	public float missile_Reloading_Time = 3.0f;
 
-	private bool missil_Launched_Flag = false;
+	private bool missile_Launched_Flag = false;
 
 	//Patriot
 	public float patriot_Reloading_Time = 3.0f;
@@ -28,7 +28,7 @@ public class EventHandler : MonoBehaviour
 	/// </summary>
 	private bool rifle_Shot_Flag = false;
 
-	private bool camViberationFlag = false;
+	private bool camVibrationFlag = false;
 
 	private float tempVibVal = 0.0f;
 
@@ -877,8 +877,8 @@ public class EventHandler : MonoBehaviour
 		
 		patriot_Sprite.value = Mathf.Clamp (patriot_Sprite.value, 0.0f, 1.0f);
 
-		//VIBERATION
-		if (camViberationFlag)
+		//VIBRATION
+		if (camVibrationFlag)
 		{
 			// Shake: the camera jumps along local Z, flipping direction each frame. Each frame the
 			// amplitude is multiplied by (1 - timeCounter), and the shake stops after 1 s; e.g. at
@@ -902,7 +902,7 @@ public class EventHandler : MonoBehaviour
 			{
 				timeCounter = 0.0f;
 				
-				camViberationFlag = false;
+				camVibrationFlag = false;
 			}
 		}
 		else
@@ -910,7 +910,7 @@ public class EventHandler : MonoBehaviour
 			// Outside a shake the camera eases back to its local origin.
 			Camera.main.transform.localPosition = Vector3.Slerp(Camera.main.transform.localPosition,Vector3.zero,Time.deltaTime * 10.0f);
 		}
-		//VIBERATION
+		//VIBRATION
 
 		point.text = GlobalInfo.MainGameInfo.point.ToString ();
 
@@ -1046,7 +1046,7 @@ public class EventHandler : MonoBehaviour
 			case GlobalInfo.WeaponMode.Missile:
 				// The launch flag stays set until MissileLaunchAction finishes, which allows one
 				// missile per reload period.
-				if (missil_Launched_Flag == false)
+				if (missile_Launched_Flag == false)
 				{
 					missileLaunchedCount++;
 
@@ -1056,7 +1056,7 @@ public class EventHandler : MonoBehaviour
 					
 					missile_Sprite.value = 0.0f;
 
-					missil_Launched_Flag = true;
+					missile_Launched_Flag = true;
 
 					// A tank within 50 units of the aim point turns the missile crosshair green
 					// with a short scale pop. The break stops at the first tank found.
@@ -1223,7 +1223,7 @@ public class EventHandler : MonoBehaviour
 		// a pending wait.
 		yield return new WaitForSeconds (missile_Reloading_Time);
 
-		missil_Launched_Flag = false;
+		missile_Launched_Flag = false;
 
 		playerMissileShotSound.SetActive (false);
 
@@ -1286,7 +1286,7 @@ public class EventHandler : MonoBehaviour
 
 		yield return new WaitForSeconds (0.2f);
 
-		camViberationFlag = true;
+		camVibrationFlag = true;
 
 		tvAnim.SetActive (false);
 		

@@ -11,7 +11,7 @@ public class EventHandlerAndroid : MonoBehaviour
 	//Missile
 	public float missile_Reloading_Time = 3.0f;
 	
-	private bool missil_Launched_Flag = false;
+	private bool missile_Launched_Flag = false;
 	
 	//Patriot
 	public float patriot_Reloading_Time = 3.0f;
@@ -23,7 +23,7 @@ public class EventHandlerAndroid : MonoBehaviour
 	
 	private bool rifle_Shot_Flag = false;
 	
-	private bool camViberationFlag = false;
+	private bool camVibrationFlag = false;
 	
 	private float tempVibVal = 0.0f;
 	
@@ -854,8 +854,8 @@ public class EventHandlerAndroid : MonoBehaviour
 		
 		patriot_Sprite.value = Mathf.Clamp (patriot_Sprite.value, 0.0f, 1.0f);
 		
-		//VIBERATION
-		if (camViberationFlag)
+		//VIBRATION
+		if (camVibrationFlag)
 		{
 			// Shake: the camera jumps along local Z, flipping direction each frame. Each frame the
 			// amplitude is multiplied by (1 - timeCounter), and the shake stops after 1 s.
@@ -878,7 +878,7 @@ public class EventHandlerAndroid : MonoBehaviour
 			{
 				timeCounter = 0.0f;
 				
-				camViberationFlag = false;
+				camVibrationFlag = false;
 			}
 		}
 		else
@@ -886,7 +886,7 @@ public class EventHandlerAndroid : MonoBehaviour
 			// Outside a shake the camera eases back to its local origin.
 			Camera.main.transform.localPosition = Vector3.Slerp(Camera.main.transform.localPosition,Vector3.zero,Time.deltaTime * 10.0f);
 		}
-		//VIBERATION
+		//VIBRATION
 		
 		point.text = GlobalInfo.MainGameInfo.point.ToString ();
 		
@@ -1022,7 +1022,7 @@ public class EventHandlerAndroid : MonoBehaviour
 			case GlobalInfo.WeaponMode.Missile:
 				// The launch flag stays set until MissileLaunchAction finishes, which allows one
 				// missile per reload period.
-				if (missil_Launched_Flag == false)
+				if (missile_Launched_Flag == false)
 				{
 					missileLaunchedCount++;
 					
@@ -1032,7 +1032,7 @@ public class EventHandlerAndroid : MonoBehaviour
 					
 					missile_Sprite.value = 0.0f;
 					
-					missil_Launched_Flag = true;
+					missile_Launched_Flag = true;
 					
 					// A tank within 50 units of the aim point turns the missile crosshair green
 					// with a short scale pop. The break stops at the first tank found.
@@ -1199,7 +1199,7 @@ public class EventHandlerAndroid : MonoBehaviour
 		// a pending wait.
 		yield return new WaitForSeconds (missile_Reloading_Time);
 		
-		missil_Launched_Flag = false;
+		missile_Launched_Flag = false;
 		
 		playerMissileShotSound.SetActive (false);
 		
@@ -1262,7 +1262,7 @@ public class EventHandlerAndroid : MonoBehaviour
 		
 		yield return new WaitForSeconds (0.2f);
 		
-		camViberationFlag = true;
+		camVibrationFlag = true;
 		
 		tvAnim.SetActive (false);
 		
