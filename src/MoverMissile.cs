@@ -13,7 +13,7 @@ public class MoverMissile : MonoBehaviour
     public string targettag;
 
     bool locked;
-    int timetorock;
+    int timetolock;
     public bool Seeker;
 
     public float Speed = 80.0f;
@@ -41,7 +41,7 @@ public class MoverMissile : MonoBehaviour
 
     private GameObject[] enemy;
 
-    GameObject temp;
+    GameObject aimPoint;
 
 	public enum MissileInfo
 	{
@@ -54,17 +54,17 @@ public class MoverMissile : MonoBehaviour
 
 	public Texture2D range;
 
-    bool bflag;
+    bool homingFlag;
 
     // Use this for initialization
     void Start()
     {
         timeCount = Time.time;
         // Every missile self-destructs after LifeTime; the Patriot's extra Destroy at 1.5 s ends
-        // it sooner. temp is the aim point and dies with it.
+        // it sooner. aimPoint dies with it.
         Object.Destroy(gameObject, LifeTime);
-        temp = new GameObject("Target");
-		Object.Destroy(temp, LifeTime);
+        aimPoint = new GameObject("Target");
+		Object.Destroy(aimPoint, LifeTime);
         Object.Destroy(trail, 15.0f);
 
 		switch(currentMissile)
@@ -87,8 +87,8 @@ public class MoverMissile : MonoBehaviour
 
     IEnumerator OnAction()
     {
-		// Until bflag is set FixedUpdate does not retarget, so the missile flies straight for 0.3
-		// s (Tomahock) or 0.1 s (Enemy).
+		// Until homingFlag is set FixedUpdate does not retarget, so the missile flies straight for
+		// 0.3 s (Tomahock) or 0.1 s (Enemy).
 		if(currentMissile == MissileInfo.Tomahock)
 		{
 			yield return new WaitForSeconds(0.3f);
@@ -109,7 +109,7 @@ public class MoverMissile : MonoBehaviour
 				target = enemy[0];
 			}
 		}
-        bflag = true;
+        homingFlag = true;
     }
 
     // Update is called once per frame
@@ -125,26 +125,26 @@ public class MoverMissile : MonoBehaviour
 
         if (Physics.Raycast(ray, out hit, Mathf.Infinity))
         {
-            temp.transform.position = hit.point;
-            if (bflag)
+            aimPoint.transform.position = hit.point;
+            if (homingFlag)
             {
 				if(currentMissile == MissileInfo.Tomahock)
 				{
-                	target = temp;
+                	target = aimPoint;
 				}
 				else if(currentMissile == MissileInfo.Enemy)
 				{
-					temp.transform.position = Camera.main.transform.position;
-					target = temp;
+					aimPoint.transform.position = Camera.main.transform.position;
+					target = aimPoint;
 				}
             }
         }
 		
         if (Seeker)
         {
-            // timetorock counts fixed steps: 4000 steps at 0.02 s is 80 s before any search within
+            // timetolock counts fixed steps: 4000 steps at 0.02 s is 80 s before any search within
             // distanceLock.
-            if (timetorock > DulationLock)
+            if (timetolock > DulationLock)
             {
                 if (locked == false && !target)
                 {
@@ -177,7 +177,7 @@ public class MoverMissile : MonoBehaviour
             }
             else
             {
-                timetorock++;
+                timetolock++;
             }
 
 
@@ -242,7 +242,7 @@ public class MoverMissile : MonoBehaviour
                 trail.transform.parent = null;
                 Destroy(trail, 0.7f);
                 Destroy(this.gameObject);
-                Destroy(temp);
+                Destroy(aimPoint);
 
                 Resources.UnloadUnusedAssets();
             }
@@ -255,7 +255,7 @@ public class MoverMissile : MonoBehaviour
             {
                 GameObject.Find("GameManager").SendMessage("OnDamage", 20f, SendMessageOptions.DontRequireReceiver);
                 Destroy(this.gameObject);
-                Destroy(temp);
+                Destroy(aimPoint);
 
                 Resources.UnloadUnusedAssets();
             }
@@ -293,7 +293,7 @@ public class MoverMissile : MonoBehaviour
                     {
                         Destroy(this.gameObject);
                         Destroy(target);
-                        Destroy(temp);
+                        Destroy(aimPoint);
 
                         Instantiate(patriotExplosion, target.transform.position, Quaternion.identity);
 
@@ -303,7 +303,7 @@ public class MoverMissile : MonoBehaviour
                 {
                     // With no tagged object in view, the Patriot explodes where it is.
                     Destroy(this.gameObject);
-                    Destroy(temp);
+                    Destroy(aimPoint);
 
                     Instantiate(patriotExplosion,  this.transform.position, Quaternion.identity);
                 }
