@@ -1656,21 +1656,21 @@ public class EventHandler : MonoBehaviour
 	/// </summary>
 	void FindEnemy()
 	{
-		foreach(Transform temp in missionLevels [GlobalInfo.MainGameInfo.currentMission].transform)
+		foreach(Transform enemy in missionLevels [GlobalInfo.MainGameInfo.currentMission].transform)
 		{
 			Vector3 dir = Camera.main.transform.forward;
 			
-			Vector3 target = temp.position - Camera.main.transform.position;
+			Vector3 toEnemy = enemy.position - Camera.main.transform.position;
 			
-			float angle = Vector3.Dot (dir, target.normalized);
+			float dot = Vector3.Dot (dir, toEnemy.normalized);
 			
-			if (angle > 0.85f || GlobalInfo.MainGameInfo.pauseFlag)
+			if (dot > 0.85f || GlobalInfo.MainGameInfo.pauseFlag)
 			{
 				continue;
 			}
 			
 			
-			Vector3 dstPosition = temp.position - cameraHandler.transform.position;
+			Vector3 dstPosition = enemy.position - cameraHandler.transform.position;
 			
 			Vector3 dstDirection = dstPosition.normalized;
 			
